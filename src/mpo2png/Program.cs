@@ -15,8 +15,8 @@ namespace mpo2png {
 				input = args[0];
 
 				//generate output file name
-				string folder = Path.Combine(Path.GetDirectoryName(input), Path.GetFileNameWithoutExtension(input));
-				output = folder + ".png";
+				string basePath = Path.Combine(Path.GetDirectoryName(input), Path.GetFileNameWithoutExtension(input));
+				output = basePath + ".png";
 
 			} else if (args.Length == 2) {
 				input = args[0];
