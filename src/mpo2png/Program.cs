@@ -64,11 +64,11 @@ namespace mpo2png {
 					Color right = image2.GetPixel(x, y);
 
 					//get the individual color components
-					byte C1 = left.R;
-					byte C2 = right.G;
-					byte C3 = right.B;
+					byte red = left.R;
+					byte green = right.G;
+					byte blue = right.B;
 					
-					Color pixel = Color.FromArgb(C1, C2, C3);
+					Color pixel = Color.FromArgb(red, green, blue);
 					
 					output_image.SetPixel(x, y, pixel);
 				}
